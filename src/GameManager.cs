@@ -90,13 +90,12 @@ public class GameManager : MonoBehaviour
     public void UpdateScore(float score, Vector3 position)
     {
         _currentScore += score;
+        UIManager.Instance.SetScore(_currentScore.ToString());
 
         if (_currentScore < 0)
         {
             EndGame(position);
         }
-
-        UIManager.Instance.SetScore(_currentScore.ToString());
     }
 
     public void OnVisitorDied(Corpse corpse)
