@@ -5,7 +5,6 @@
 //   press KEY      / release KEY, KEY one of space, escape, left, right
 using System.Globalization;
 using System.Linq;
-using TMPro;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;
