@@ -35,8 +35,8 @@ namespace UnityEngine
         {
             var map = new Dictionary<Object, Object>();
             var copy = Copy(original as GameObject ?? (original as Component).gameObject, parent, map);
-            foreach (var (from, to) in map)
-                for (var type = from.GetType(); from is Component && type != typeof(Component); type = type.BaseType)
+            foreach (var (from, to) in map.Where(pair => pair.Key is Component))
+                for (var type = from.GetType(); type != typeof(Component); type = type.BaseType)
                     foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                         if (field.IsPublic || field.IsDefined(typeof(SerializeField)))
                         {
