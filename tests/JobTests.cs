@@ -133,9 +133,7 @@ public class JobTests
         var visitor = Play.All<PathAgent>().First();
         for (var i = 0; i < 7; i++)
         {
-            corpse.transform.position = visitor.transform.position + new Vector3(0, 1, -3);
-            corpse.GetComponent<DraggableObject>().SpawnBlood();
-            corpse.transform.position = new Vector3(30, 1, 30);
+            Play.BleedBeside(corpse, visitor);
             Engine.Run(1);
         }
         var sad = Play.All<ThoughtBubble>().Where(b => b.name == "SadBubble").ToArray();

@@ -74,6 +74,14 @@ static class Play
         return corpse;
     }
 
+    // the corpse bleeds 3 m from the visitor, off the path's side, and is taken out of everyone's way
+    public static void BleedBeside(Corpse corpse, PathAgent visitor)
+    {
+        corpse.transform.position = visitor.transform.position + new Vector3(0, 1, -3);
+        corpse.GetComponent<DraggableObject>().SpawnBlood();
+        corpse.transform.position = new Vector3(30, 1, 30);
+    }
+
     public static void StopRide() => All<AtractionManager>().Single().gameObject.SetActive(false);
 
     // holds the left button on the corpse and leads it to the target, a few metres at a time

@@ -151,9 +151,7 @@ public class RuleTests
         var corpse = Play.CorpseToDrag();
         Play.StopRide();
         var visitor = Play.All<PathAgent>().First();
-        corpse.transform.position = visitor.transform.position + new Vector3(0, 1, -3);
-        corpse.GetComponent<DraggableObject>().SpawnBlood();
-        corpse.transform.position = new Vector3(30, 1, 30);
+        Play.BleedBeside(corpse, visitor);
         Engine.Frame();
         var blood = Play.All<BloodDecal>().OrderBy(b => b.SpawnTime).Last();
         var log = new StringWriter();
