@@ -101,11 +101,9 @@ public class DraggingManager : MonoBehaviour
             float mag = diff.magnitude;
             Vector3 dir = diff / mag;
 
-            float scalarSpeed = Mathf.Min(mag * 800f, MaxForce);
+            float scalarForce = Mathf.Min(mag * 800f, MaxForce);
 
-            Vector3 aaa = dir * scalarSpeed;
-
-            _draggedObject.rb.AddForceAtPosition(aaa, _draggedObject.DragPoint.position, ForceMode.Force);
+            _draggedObject.rb.AddForceAtPosition(dir * scalarForce, _draggedObject.DragPoint.position, ForceMode.Force);
             _draggedObject.rb.linearVelocity = Vector3.ClampMagnitude(_draggedObject.rb.linearVelocity, MaxSpeed);
 
             if (!Mouse.current.leftButton.isPressed || mag > DragInterruptDistance)
