@@ -56,8 +56,7 @@ public class PathManager : MonoBehaviour
             targetNode = GetNodeById(startNode.NextNodeIds[0]);
         }
         
-        var go = Instantiate(PathAgentPrefab, transform);
-        var pathAgent = go.GetComponent<PathAgent>();
+        var pathAgent = Instantiate(PathAgentPrefab, transform);
         pathAgent.Initialize(this, originNode, targetNode);
     }
 

@@ -75,8 +75,8 @@ public class UIManager : MonoBehaviour
             prefab = ThoughtBubblePrefabSad;
         }
         
-        var go = Instantiate(prefab, HUDUI.transform);
-        go.Setup(target);
+        var thoughtBubble = Instantiate(prefab, HUDUI.transform);
+        thoughtBubble.Setup(target);
     }
     
     IEnumerator SwitchImages()
