@@ -60,7 +60,7 @@ public class DraggableObject : MonoBehaviour
         }
         BloodDecal trail = Instantiate(DragTrailPrefab, DragPoint.position - direction, spawnRotation);
         trail.SetScale(Random.Range(2.5f, 3.5f));
-        trail.transform.position = new Vector3(trail.transform.position.x, 0.1f, trail.transform.position.z); ;
+        trail.transform.position = new Vector3(trail.transform.position.x, 0.1f, trail.transform.position.z);
         dragDistanceSinceLastTrail = Random.Range(0f, (1f / dragTrailSpawnPerMeter) / 2f); // randomizes the first spawn
     }
 
