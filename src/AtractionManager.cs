@@ -119,8 +119,8 @@ public class AtractionManager : MonoBehaviour
         if (isAnimating)
         {
             float sinY = Mathf.Sin(Time.time * 6);
-            float invert = 0.1f;
-            transform.parent.localScale = new Vector3(1 - (sinY * invert), 1 + (sinY * invert), 1 - (sinY * invert));
+            float amplitude = 0.1f;
+            transform.parent.localScale = new Vector3(1 - (sinY * amplitude), 1 + (sinY * amplitude), 1 - (sinY * amplitude));
         }
         else
         {
