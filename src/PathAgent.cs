@@ -63,10 +63,10 @@ public class PathAgent : MonoBehaviour
                 Debug.Log("time since blood increase");
                 NavigateFromNearestNode();
             }
-            var raycastHits = Physics.OverlapSphere(transform.position, BloodCheckRadius, Physics.AllLayers, QueryTriggerInteraction.Collide);
+            var nearbyColliders = Physics.OverlapSphere(transform.position, BloodCheckRadius, Physics.AllLayers, QueryTriggerInteraction.Collide);
             
-            var bloodDecals = raycastHits.Select(collider => collider.GetComponent<BloodDecal>()).Where(blood => blood != null).ToArray();
-            var corpses = raycastHits.Select(collider => collider.transform.parent).Where(c => c != null).Select(c => c.GetComponent<Corpse>()).Where(corpse => corpse != null).Where(corpse => corpse.IsValidThreat).ToArray();
+            var bloodDecals = nearbyColliders.Select(collider => collider.GetComponent<BloodDecal>()).Where(blood => blood != null).ToArray();
+            var corpses = nearbyColliders.Select(collider => collider.transform.parent).Where(c => c != null).Select(c => c.GetComponent<Corpse>()).Where(corpse => corpse != null).Where(corpse => corpse.IsValidThreat).ToArray();
 
             foreach (var c in corpses)
             {
