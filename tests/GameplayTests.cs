@@ -4,8 +4,8 @@ using UnityEngine.InputSystem;
 using UnityEngine.UI;
 using Xunit;
 
-// One test a job, played through the park as the host builds it.
-public class JobTests
+// One test for each thing the game does, played through the park as the host builds it.
+public class GameplayTests
 {
     static readonly Vector3 Grinder = new Vector3(6, 0, -14);
 
